@@ -1,0 +1,63 @@
+using UnityEngine;
+
+/// <summary>
+/// Moves a UI cursor with the aim stick and switches back to the mouse when the left button is
+/// used.
+/// </summary>
+public class JoystickCursorManager : MonoBehaviour
+{
+    public RectTransform cursorTransform;
+    public Canvas canvas;
+    public float cursorSpeed = 1000f;
+
+    private Vector2 lastCursorPosition;
+    private Vector2 currentCursorPosition;
+    private bool isUsingJoystick;
+
+    void Start()
+    {
+        lastCursorPosition = cursorTransform.anchoredPosition;
+        currentCursorPosition = lastCursorPosition;
+        Cursor.visible = false;
+    }
+
+    void Update()
+    {
+        float joystickX = InputManager.GetAim().x;
+        float joystickY = InputManager.GetAim().y;
+
+        // The 0.1 dead zone stops stick drift from taking over the cursor.
+        if (Mathf.Abs(joystickX) > 0.1f || Mathf.Abs(joystickY) > 0.1f)
+        {
+            isUsingJoystick = true;
+            Vector2 joystickDirection = new Vector2(joystickX, joystickY);
+            currentCursorPosition += joystickDirection * cursorSpeed * Time.deltaTime;
+
+            // The cursor is clamped to the range 0 to pixelRect size, measured in the cursor's
+            // anchoredPosition space.
+            currentCursorPosition.x = Mathf.Clamp(currentCursorPosition.x, 0, canvas.pixelRect.width);
+            currentCursorPosition.y = Mathf.Clamp(currentCursorPosition.y, 0, canvas.pixelRect.height);
+
+            cursorTransform.anchoredPosition = currentCursorPosition;
+            lastCursorPosition = currentCursorPosition;
+        }
+        else if (Input.GetMouseButtonDown(0) || Input.GetMouseButton(0))
+        {
+            isUsingJoystick = false;
+            Cursor.visible = true;
+        }
+
+        // In mouse mode the cursor follows the pointer, converted to canvas-local coordinates.
+        if (!isUsingJoystick)
+        {
+            Vector2 mousePosition = Input.mousePosition;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(
+                canvas.transform as RectTransform,
+                mousePosition,
+                canvas.worldCamera,
+                out currentCursorPosition
+            );
+            cursorTransform.anchoredPosition = currentCursorPosition;
+        }
+    }
+}
