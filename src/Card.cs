@@ -258,7 +258,7 @@ public class Card : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IP
     #region STATS METHODS
     private void SetAttack(float value)
     {
-        PlayerBehaviour.Instance.SetAttack(PlayerBehaviour.Instance.GetAttack() + value);
+        PlayerBehaviour.Instance.SetNewAttack(PlayerBehaviour.Instance.GetAttack() + value);
     }
     
     private void SetHealth(float value)

@@ -27,6 +27,7 @@ public class ManagerSound : MonoBehaviour
 
     private Dictionary<EventType, AudioClip> eventMusicClips;
     private Dictionary<EventType, AudioClip> eventEnvironmentClips;
+    private readonly Dictionary<AudioSource, Coroutine> switching = new Dictionary<AudioSource, Coroutine>();
 
     private static ManagerSound instance;
 
@@ -128,13 +129,23 @@ public class ManagerSound : MonoBehaviour
     {
         if (musicClips.ContainsKey(sceneType))
         {
-            StartCoroutine(SwitchClip(audioSourceMusic, musicClips[sceneType]));
+            Switch(audioSourceMusic, musicClips[sceneType]);
         }
 
         if (environmentClips.ContainsKey(sceneType))
         {
-            StartCoroutine(SwitchClip(audioSourceEnviorment, environmentClips[sceneType]));
+            Switch(audioSourceEnviorment, environmentClips[sceneType]);
         }
+    }
+
+    /// <summary>
+    /// A newer switch on the same source stops the one still fading, so the clip asked for last is
+    /// the one that plays, as when a boss starts right after its scene loads.
+    /// </summary>
+    private void Switch(AudioSource audioSource, AudioClip newClip)
+    {
+        if (switching.TryGetValue(audioSource, out Coroutine running)) StopCoroutine(running);
+        switching[audioSource] = StartCoroutine(SwitchClip(audioSource, newClip));
     }
 
     /// <summary>
@@ -165,7 +176,7 @@ public class ManagerSound : MonoBehaviour
     {
         if (eventMusicClips.ContainsKey(eventType))
         {
-            StartCoroutine(SwitchClip(audioSourceMusic, eventMusicClips[eventType]));
+            Switch(audioSourceMusic, eventMusicClips[eventType]);
         }
     }
 
@@ -173,7 +184,7 @@ public class ManagerSound : MonoBehaviour
     {
         if (eventEnvironmentClips.ContainsKey(eventType))
         {
-            StartCoroutine(SwitchClip(audioSourceEnviorment, eventEnvironmentClips[eventType]));
+            Switch(audioSourceEnviorment, eventEnvironmentClips[eventType]);
         }
     }
 

@@ -39,6 +39,8 @@ public class PlayerBehaviour : Character
 
     private void Start()
     {
+        // The camp's HealthUpgrade purchase is read here, as Weapon and EnemyBehaviour read theirs.
+        if (PlayerPrefs.GetInt("Upgrade_HealthUpgrade") > 0) ApplyUpgrade("HealthUpgrade");
         currentHealth = maxHealth;
         rig = GetComponent<Rigidbody2D>();
         sprite = GetComponent<SpriteRenderer>();

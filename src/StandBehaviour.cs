@@ -366,7 +366,7 @@ public class StandBehaviour : MonoBehaviour
 
     void Regeneration()
     {
-        if (PlayerBehaviour.Instance.GetCurrentHealth() > PlayerBehaviour.Instance.GetHealth())
+        if (PlayerBehaviour.Instance.GetCurrentHealth() < PlayerBehaviour.Instance.GetHealth())
         {
             currRegenerationTimer -= Time.deltaTime;
             if (currRegenerationTimer < 0)
