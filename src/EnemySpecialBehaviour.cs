@@ -65,6 +65,8 @@ public class EnemySpecialBehaviour : EnemyBehaviour
 
         isParalyzed = false;
         initialSpeed = speed;
+        // The spawn point that FixedUpdate walks back to, as EnemyBehaviour.Start records it.
+        initalPosition = gameObject.transform.position;
 
         UpdateLevel();
 

@@ -235,7 +235,11 @@ public class StandBehaviour : MonoBehaviour
         if (currentTier >= 3)
         {
             if (!isShadowMode)
+            {
+                // Set at once, as for the black hole, so only one mode coroutine runs at a time.
+                isShadowMode = true;
                 StartCoroutine(ShadowModeOn());
+            }
         }
 
         if (currentTier >= 4)
@@ -299,7 +303,11 @@ public class StandBehaviour : MonoBehaviour
         if (currentTier >= 3)
         {
             if (!isDragonMode)
+            {
+                // Set at once, as for the black hole, so only one mode coroutine runs at a time.
+                isDragonMode = true;
                 StartCoroutine(DragonModeOn());
+            }
         }
 
         if (currentTier >= 4)

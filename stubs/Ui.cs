@@ -119,21 +119,22 @@ namespace UnityEngine.EventSystems
             foreach (var c in go.components.ToArray()) if (c is T h && c is Behaviour b && b.enabled) call(h);
         }
 
-        /// <summary>Delivers the host's clicks: pointer enter and down, selection, then the button's click.</summary>
         void Update()
         {
-            while (Engine.presses.Count > 0)
-            {
-                var go = Engine.presses.Dequeue();
-                if (go == null || !go.activeInHierarchy) continue;
-                var pointer = new PointerEventData();
-                Handle<IPointerEnterHandler>(go, h => h.OnPointerEnter(pointer));
-                Handle<IPointerDownHandler>(go, h => h.OnPointerDown(pointer));
-                var selectable = go.GetComponent<UI.Selectable>();
-                if (selectable != null && selectable.interactable) SetSelectedGameObject(go);
-                var button = go.GetComponent<UI.Button>();
-                if (button != null && button.interactable && button.enabled) button.onClick.Invoke();
-            }
+            while (Engine.clicks.Count > 0) Engine.clicks.Dequeue()();
+        }
+
+        /// <summary>A pointer click: enter and down, selection, then the button's click.</summary>
+        internal void Click(GameObject go)
+        {
+            if (go == null || !go.activeInHierarchy) return;
+            var pointer = new PointerEventData();
+            Handle<IPointerEnterHandler>(go, h => h.OnPointerEnter(pointer));
+            Handle<IPointerDownHandler>(go, h => h.OnPointerDown(pointer));
+            var selectable = go.GetComponent<UI.Selectable>();
+            if (selectable != null && selectable.interactable) SetSelectedGameObject(go);
+            var button = go.GetComponent<UI.Button>();
+            if (button != null && button.interactable && button.enabled) button.onClick.Invoke();
         }
     }
 }

@@ -81,7 +81,7 @@ public class StageTests
         var orb = One<Xp>();
         Assert.Equal(level * 8, orb.XpGain);
         Assert.True(Until(() => orb == null, 6));
-        Assert.True(Player.GetLevel() == 2 || Player.GetCurrentXp() == level * 8);
+        Assert.Equal(level * 8, Player.GetCurrentXp());
     }
 
     [Fact]
