@@ -38,7 +38,6 @@ namespace UnityEngine
         string tagName = "Untagged";
         public int layer;
 
-        public GameObject(string name) : this(name, false) { }
         public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
         {
             foreach (var type in components) if (!typeof(Transform).IsAssignableFrom(type)) AddComponent(type);
@@ -126,7 +125,6 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
 
         public Transform parent { get => up; set => SetParent(value); }
-        public Vector3 localPosition { get => localPos; set => localPos = value; }
         public Vector3 localScale { get => scale; set => scale = value; }
         internal Vector3 lossyScale => up == null ? scale : Vector3.Scale(up.lossyScale, scale);
         internal Transform root => up == null ? this : up.root;

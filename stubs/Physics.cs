@@ -54,14 +54,14 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collision2D(Collider2D other) { collider = other; }
-        public Collider2D collider { get; }
+        readonly Collider2D collider;
         public GameObject gameObject => collider.gameObject;
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public float distance;
+        internal float distance;
     }
 
     public struct LayerMask

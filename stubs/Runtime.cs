@@ -177,7 +177,7 @@ namespace UnityEngine
     /// <summary>An orthographic camera; screen points are pixels from the bottom left.</summary>
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5;
+        const float orthographicSize = 5;
 
         public static Camera main => Engine.Find<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 

@@ -76,4 +76,26 @@ public class CampTests
         Assert.Contains("\"Stand_ShadowWhisper\":1", saved);
         Assert.Contains("\"TotalCoins\":60", saved);
     }
+
+    [Fact]
+    public void GamepadInputFocusesTheNextButtonAndTheCardsAndTheMouseTakesFocusAway()
+    {
+        Start("Camping");
+        Do("wait 1.5");
+        Assert.Null(Selected);
+        Do("move 0.05 0", "wait 0.1");
+        Assert.Null(Selected);
+        Do("move 0.5 0", "wait 0.1");
+        Assert.Equal("Next", Selected);
+        Do("move 0 0", "wait 0.1");
+        Assert.Equal("Next", Selected);
+        Do("mouse 10 10");
+        Assert.Null(Selected);
+        Start("SampleScene");
+        Player.GetComponent<ManagerLevel>().GainXP(10);
+        Do("wait 1");
+        Assert.Null(Selected);
+        Do("aim 0.5 0", "wait 0.6");
+        Assert.Equal("Card(Clone)", Selected);
+    }
 }

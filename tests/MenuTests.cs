@@ -63,7 +63,7 @@ public class MenuTests
     public void ScenesChangeThroughTheLoadingSceneWithTheirMusic()
     {
         Start("MainMenu");
-        Do("press Play");
+        Do("wait 1.5", "press Play");
         Assert.Equal("LoadingScene", Scene);
         Do("wait 3");
         Assert.Equal("Camping", Scene);
@@ -71,7 +71,7 @@ public class MenuTests
         Assert.Equal("ambience_camping", ManagerSound.Instance.audioSourceEnviorment.clip.name);
         Do("press Stage", "wait 3");
         Assert.Equal("SampleScene", Scene);
-        Assert.Equal(1, Object.FindObjectsOfType<ManagerSound>().Length);
+        Assert.Single(Object.FindObjectsOfType<ManagerSound>());
         Assert.Equal("music_boss", ManagerSound.Instance.audioSourceMusic.clip.name);
         Assert.Equal("ambience_boss", ManagerSound.Instance.audioSourceEnviorment.clip.name);
     }

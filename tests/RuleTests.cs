@@ -117,6 +117,7 @@ public class RuleTests
         var tank = Special(EnemyType.Tank, new Vector2(-6, -4));
         Do("wait 5.1");
         Assert.Equal(4 * tank.Get<float>("initialSpeed"), tank.Get<float>("speed"));
+        Assert.Equal(new Vector2(-6, -4), (Vector2)tank.transform.position);
         Player.transform.position = Vector3.zero;
         var bystander = Enemy(new Vector2(1.5f, 0));
         float bystanderHealth = bystander.GetCurrentHealth();
