@@ -64,7 +64,7 @@ namespace Host
             Engine.Print($"music {Playing(music?.audioSourceMusic)}, ambience {Playing(music?.audioSourceEnviorment)}");
             Engine.Print($"selected {EventSystem.current?.currentSelectedGameObject?.name ?? "nothing"}");
             foreach (var text in Object.FindObjectsOfType<TextMeshProUGUI>().Where(t => t.enabled && t.text != ""))
-                Engine.Print($"  {text.name}: {text.text.Replace("\n", " / ")}{(text.color.Equals(Color.white) ? "" : $" [{text.color}]")}");
+                Engine.Print($"  {text.name}: {text.text.Replace("\n", " / ")}{Tint(text.color)}");
             foreach (var image in Engine.Filled()) Engine.Print($"  {image.name} fill {image.fillAmount:F2}");
             var camera = Camera.main;
             foreach (var sprite in Object.FindObjectsOfType<SpriteRenderer>().Where(s => s.enabled && s.sprite != null))
@@ -74,6 +74,9 @@ namespace Host
                 Engine.Print($"  {sprite.name} at {(Vector2)at}{(sprite.flipX ? " facing left" : "")}");
             }
         }
+
+        static string Tint(Color color) => color.Equals(Color.white) ? "" : " (" + (color.Equals(Color.red) ? "red"
+            : color.Equals(Color.gray) ? "gray" : color.Equals(Color.yellow) ? "yellow" : color.ToString()) + ")";
 
         static string Playing(AudioSource source) => source != null && source.isPlaying ? source.clip.name : "none";
     }

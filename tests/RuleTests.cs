@@ -41,10 +41,10 @@ public class RuleTests
     }
 
     [Fact]
-    public void BulletDamageIsAttackMinusDefenseDoubledOnCriticals()
+    public void BulletDamageIsAttackMinusDefenseDoubledOnCriticalsAndParticlesHitWithoutThem()
     {
         Start("SampleScene");
-        var enemy = Enemy(new Vector2(4, 4));
+        var enemy = Enemy(new Vector2(4, 4)).With(("currentHealth", 100f));
         float health = enemy.GetCurrentHealth(), defense = enemy.Get<float>("defense");
         Upgrades.With(("criticalChance", -1));
         HitWithBullet(enemy);
@@ -56,6 +56,9 @@ public class RuleTests
         enemy.With(("defense", 50f));
         HitWithBullet(enemy);
         Assert.Equal(health - 3 * (10 - defense), enemy.GetCurrentHealth());
+        enemy.With(("defense", defense));
+        enemy.gameObject.SendMessage("OnParticleCollision", Spawn(Bullet, new Vector2(-6, -4)));
+        Assert.Equal(health - 4 * (10 - defense), enemy.GetCurrentHealth());
     }
 
     [Fact]
