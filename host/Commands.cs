@@ -34,7 +34,10 @@ namespace Host
                     case "click": Engine.Click(); Engine.Frame(); break;
                     case "key": Engine.Key(Enum.Parse<KeyCode>(words[1])); Engine.Frame(); break;
                     case "press": Engine.Press(Named(words[1], words.Length > 2 ? int.Parse(words[2]) : 1)); Engine.Frame(); break;
-                    case "choose": Engine.Choose(Named(words[1], 1).GetComponent<TMP_Dropdown>(), int.Parse(words[2])); Engine.Frame(); break;
+                    case "choose":
+                        Engine.Choose(Named(words[1], 1).GetComponent<TMP_Dropdown>() ?? throw new InvalidOperationException($"{words[1]} is not a dropdown"), int.Parse(words[2]));
+                        Engine.Frame();
+                        break;
                     case "show": Show(); break;
                     case "quit": return false;
                     default: Engine.Print("Commands: wait s, move x y, aim x y, fire, action, menu, mouse x y, click, key K, press name [n], choose dropdown i, show, quit"); break;
@@ -49,7 +52,7 @@ namespace Host
 
         static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
 
-        static void Send(string action, object value) => Engine.Action(InputManager.Instance.gameObject, action, value);
+        static void Send(string action, object value) => Engine.SendInput(InputManager.Instance.gameObject, action, value);
 
         /// <summary>The n-th active object of that name, in the order the scene made them.</summary>
         static GameObject Named(string name, int n) =>
