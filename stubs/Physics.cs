@@ -74,7 +74,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        internal static readonly Dictionary<(int, int), (Collider2D a, Collider2D b)> contacts = new Dictionary<(int, int), (Collider2D, Collider2D)>();
+        internal static Dictionary<(int, int), (Collider2D a, Collider2D b)> contacts = new Dictionary<(int, int), (Collider2D, Collider2D)>();
 
         static IEnumerable<Collider2D> Colliders(int layerMask) =>
             Engine.all.OfType<Collider2D>().Where(c => Engine.Runs(c) && (layerMask & (1 << c.gameObject.layer)) != 0);
@@ -113,16 +113,15 @@ namespace UnityEngine
                 if (!body.destroyed && body.gameObject.activeInHierarchy && Engine.InScene(body.gameObject)) body.Step(dt);
 
             var live = Colliders(-1).ToArray();
-            var now = new Dictionary<(int, int), (Collider2D, Collider2D)>();
+            var now = new Dictionary<(int, int), (Collider2D a, Collider2D b)>();
             for (int i = 0; i < live.Length; i++)
                 for (int j = i + 1; j < live.Length; j++)
                     if (live[i].gameObject != live[j].gameObject && Touch(live[i], live[j].transform.position, live[j].Radius))
                         now[(live[i].id, live[j].id)] = (live[i], live[j]);
 
-            var before = new Dictionary<(int, int), (Collider2D a, Collider2D b)>(contacts);
-            contacts.Clear();
-            foreach (var pair in now) contacts[pair.Key] = pair.Value;
-            foreach (var pair in now) Send(before.ContainsKey(pair.Key) ? "Stay" : "Enter", pair.Value.Item1, pair.Value.Item2);
+            var before = contacts;
+            contacts = now;
+            foreach (var pair in now) Send(before.ContainsKey(pair.Key) ? "Stay" : "Enter", pair.Value.a, pair.Value.b);
             foreach (var pair in before) if (!now.ContainsKey(pair.Key)) Send("Exit", pair.Value.a, pair.Value.b);
         }
 
