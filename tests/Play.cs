@@ -46,6 +46,11 @@ static class Play
     public static PlayerBehaviour Player => PlayerBehaviour.Instance;
     public static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
+    /// <summary>The four cards of the level-up panel, and a CardSO by name and tier from the Card prefab's pools.</summary>
+    public static System.Collections.Generic.List<Card> Cards => One<ManagerCards>().Get<System.Collections.Generic.List<GameObject>>("instantiateCards").Select(c => c.GetComponent<Card>()).ToList();
+    static Card CardPrefab => One<ManagerCards>().Get<System.Collections.Generic.List<Card>>("cards")[0];
+    public static CardSO Card(string name, int tier = 1) => CardPrefab.CardSO.Concat(CardPrefab.CardSOTierPlus).First(c => c.name == name && c.tier == tier);
+
     public static GameObject Spawn(GameObject prefab, Vector2 at) => Object.Instantiate(prefab, at, Quaternion.identity);
     public static GameObject Prefab(int enemy) => One<SpawnerController>().Get<System.Collections.Generic.List<GameObject>>("enemies")[enemy];
 

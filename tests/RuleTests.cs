@@ -10,9 +10,6 @@ using static Play;
 /// <summary>The rules, branches and error paths that the jobs rest on.</summary>
 public class RuleTests
 {
-    static Card CardPrefab => One<ManagerCards>().Get<List<Card>>("cards")[0];
-    static CardSO Card(string name, int tier = 1) => CardPrefab.CardSO.Concat(CardPrefab.CardSOTierPlus).First(c => c.name == name && c.tier == tier);
-    static List<Card> Cards => One<ManagerCards>().Get<List<GameObject>>("instantiateCards").Select(c => c.GetComponent<Card>()).ToList();
     static GameObject Bullet => Player.GetComponentInChildren<Weapon>().Get<GameObject>("bullet");
     static UpgradeController Upgrades => Player.GetComponent<UpgradeController>();
 

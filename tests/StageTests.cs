@@ -9,9 +9,6 @@ using static Play;
 
 public class StageTests
 {
-    static List<Card> Cards => One<ManagerCards>().Get<List<GameObject>>("instantiateCards").Select(c => c.GetComponent<Card>()).ToList();
-    static Card CardPrefab => One<ManagerCards>().Get<List<Card>>("cards")[0];
-    static CardSO Card(string name, int tier = 1) => CardPrefab.CardSO.Concat(CardPrefab.CardSOTierPlus).First(c => c.name == name && c.tier == tier);
     static GameObject XpPrefab => Prefab(0).GetComponent<EnemyBehaviour>().Get<GameObject>("dropXp");
     static int Score(string field) => ScoreManager.Instance.Get<int>(field);
 
