@@ -51,6 +51,15 @@ static class Play
     static Card CardPrefab => One<ManagerCards>().Get<System.Collections.Generic.List<Card>>("cards")[0];
     public static CardSO Card(string name, int tier = 1) => CardPrefab.CardSO.Concat(CardPrefab.CardSOTierPlus).First(c => c.name == name && c.tier == tier);
 
+    /// <summary>Levels the player up, waits for the reveal and clicks the first card showing the one given.</summary>
+    public static void Pick(CardSO card)
+    {
+        Player.GetComponent<ManagerLevel>().GainXP(10);
+        Do("wait 3");
+        Cards[0].RandomCard = card;
+        Do("wait 0.1", "press Card(Clone) 1");
+    }
+
     public static GameObject Spawn(GameObject prefab, Vector2 at) => Object.Instantiate(prefab, at, Quaternion.identity);
     public static GameObject Prefab(int enemy) => One<SpawnerController>().Get<System.Collections.Generic.List<GameObject>>("enemies")[enemy];
 

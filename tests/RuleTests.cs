@@ -185,10 +185,7 @@ public class RuleTests
     public void AttackCardReplacesTheAttackWithItsSum()
     {
         Start("SampleScene");
-        Player.GetComponent<ManagerLevel>().GainXP(10);
-        Do("wait 3");
-        Cards[0].RandomCard = Card("attack");
-        Do("wait 0.1", "press Card(Clone) 1");
+        Pick(Card("attack"));
         Assert.Equal(12f, Player.GetAttack());
     }
 

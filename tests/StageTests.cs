@@ -193,10 +193,8 @@ public class StageTests
     public void StandCardSpawnsACompanionThatFollowsMirrorsFiresAndGainsItsTier()
     {
         Start("SampleScene");
-        Player.GetComponent<ManagerLevel>().GainXP(10);
-        Do("wait 3");
-        Cards[0].RandomCard = Card("Queen Clock");
-        Do("wait 0.1", "press Card(Clone) 1", "wait 0.1");
+        Pick(Card("Queen Clock"));
+        Do("wait 0.1");
         var stand = One<StandBehaviour>();
         Assert.Equal(StandBehaviour.StandType.QueenClock, stand.standType);
         Assert.Equal(1, ManagerCards.Instance.StandCont);
