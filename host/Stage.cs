@@ -106,7 +106,7 @@ namespace Host
             spawner.Circle(8, true);
             var points = new[] { new Vector2(-4, 2), new Vector2(4, 2), new Vector2(-4, -2), new Vector2(4, -2) }
                 .Select((at, i) => Obj("SpawnPoint" + i, at, spawner.transform).transform).ToArray();
-            spawner.Add<SpawnerController>(("enemies", new[] { zombie, special }), ("spawners", points));
+            spawner.Add<SpawnerController>(("enemies", new[] { zombie, special }), ("spawners", points), ("canSpecialEnemy", true));
 
             var coin = Engine.Prefab("Coin").Tagged("Coletable");
             coin.Look("coin");
@@ -147,11 +147,12 @@ namespace Host
             var fragment = Engine.Prefab("BulletFragment", typeof(Rigidbody2D)).Tagged("Bullet");
             fragment.Look("bullet");
             fragment.Circle(0.1f, true);
-            fragment.Add<Bullet>(("spd", 6), ("TimerBullet", 0.5f), ("isFraction", true));
+            var fire = Shot("FireBullet");
+            fragment.Add<Bullet>(("spd", 6), ("TimerBullet", 0.5f), ("isFraction", true), ("fireBullet", fire));
             var bullet = Engine.Prefab("Bullet").Tagged("Bullet");
             bullet.Look("bullet");
             bullet.Circle(0.1f, true);
-            bullet.Add<Bullet>(("spd", 10), ("TimerBullet", 1.5f), ("bulletFragmentation", fragment), ("fireBullet", Shot("FireBullet")));
+            bullet.Add<Bullet>(("spd", 10), ("TimerBullet", 1.5f), ("bulletFragmentation", fragment), ("fireBullet", fire));
             var gun = Engine.Prefab("Gun");
             var muzzle = Obj("Muzzle", new Vector2(0.6f, 0), gun.transform);
             gun.Add<Weapon>(("muzzle", muzzle.transform), ("bullet", bullet), ("sprite", gun.Look("gun")), ("damege", 1), ("timerGun", 0.4f));

@@ -52,6 +52,8 @@ public class EnemyBossBehaviour : EnemyBehaviour
         ApplyBossSO();
         isParalyzed = false;
         initialSpeed = speed;
+        // The spawn point that FixedUpdate walks back to, as EnemyBehaviour.Start records it.
+        initalPosition = gameObject.transform.position;
 
         UpdateBossLevel();
         
@@ -228,10 +230,8 @@ public class EnemyBossBehaviour : EnemyBehaviour
 
         Vector2 direction = (targetPosition - rb.position).normalized;
 
-        // The speed is scaled by deltaTime even though velocity is already per second. The
-        // effective speed therefore depends on frame rate, e.g. 5 at 60 fps moves about 0.083
-        // units/s.
-        rb.velocity = direction * (dashSpeed * Time.deltaTime);
+        // Velocity is already per second, so the dash moves dashSpeed units a second.
+        rb.velocity = direction * dashSpeed;
 
         // A 0.1-unit arrival tolerance ends the dash, and the next frame picks a fresh target.
         if (Vector2.Distance(rb.position, targetPosition) < 0.1f)

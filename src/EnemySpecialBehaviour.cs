@@ -83,19 +83,19 @@ public class EnemySpecialBehaviour : EnemyBehaviour
                 WitchBehaviour();
                 break;
             case EnemyType.Banjo:
-                StartCoroutine(BanjoBehaviour());
+                StartTypeLoop(BanjoBehaviour());
                 break;
             case EnemyType.Miner:
-                StartCoroutine(MinerBehaviour());
+                StartTypeLoop(MinerBehaviour());
                 break;
             case EnemyType.Saloon:
-                StartCoroutine(SaloonBehaviour());
+                StartTypeLoop(SaloonBehaviour());
                 break;
             case EnemyType.Mini:
                 MiniBehaviour();
                 break;
             case EnemyType.Mailman:
-                StartCoroutine(MailmanBehaviour());
+                StartTypeLoop(MailmanBehaviour());
                 break;
             case EnemyType.Boomer:
                 BoomerBehaviour();
@@ -108,6 +108,18 @@ public class EnemySpecialBehaviour : EnemyBehaviour
                 break;
             default:
                 break;
+        }
+    }
+
+    /// <summary>
+    /// Starts the type's endless loop on the first tick only, as Mini and OneArm apply theirs once.
+    /// </summary>
+    private void StartTypeLoop(IEnumerator typeLoop)
+    {
+        if (!isTypeBuffApplied)
+        {
+            isTypeBuffApplied = true;
+            StartCoroutine(typeLoop);
         }
     }
 
@@ -176,14 +188,15 @@ public class EnemySpecialBehaviour : EnemyBehaviour
 
     /// <summary>
     /// The spell bursts when it gets within half of poisonRadius of the player, or after
-    /// maxSpellDuration anyway. Only one burst happens per spell.
+    /// maxSpellDuration anyway. Only one burst happens per spell, and the coroutine ends once the
+    /// spell is gone.
     /// </summary>
     private IEnumerator ActivatePoisonArea(GameObject poisonSpell)
     {
         float elapsedTime = 0f;
         bool areaActivated = false;
 
-        while (elapsedTime < maxSpellDuration)
+        while (elapsedTime < maxSpellDuration && poisonSpell != null)
         {
             elapsedTime += Time.deltaTime;
 
@@ -196,7 +209,7 @@ public class EnemySpecialBehaviour : EnemyBehaviour
             yield return null;
         }
 
-        if (!areaActivated)
+        if (!areaActivated && poisonSpell != null)
         {
             ActivatePoisonEffect(poisonSpell.transform.position, poisonSpell);
         }
@@ -319,8 +332,7 @@ public class EnemySpecialBehaviour : EnemyBehaviour
     }
 
     /// <summary>
-    /// Counts down timerLife, then explodes and zeroes health. Death explodes again on the next
-    /// tick, because it also checks Boomer.
+    /// Counts down timerLife, then zeroes health, so Death explodes it on the next tick.
     /// </summary>
     private void BoomerBehaviour()
     {
@@ -329,7 +341,6 @@ public class EnemySpecialBehaviour : EnemyBehaviour
         timerLife -= Time.deltaTime;
         if (timerLife < 0)
         {
-            Explode();
             currentHealth = 0;
         }
     }
@@ -408,8 +419,8 @@ public class EnemySpecialBehaviour : EnemyBehaviour
         if (currentHealth <= 0)
         {
             // Destroy is delayed 0.1 s, so Death runs on several more physics ticks.
-            // PlayAuidoExplosion guards the sound, but Explode repeats.
-            if(randomEnemy.enemyType == EnemyType.Boomer)
+            // isCanAuidoDie lets a boomer play its sound and explode only once.
+            if(randomEnemy.enemyType == EnemyType.Boomer && isCanAuidoDie)
             {
                 PlayAuidoExplosion();
                 Explode();

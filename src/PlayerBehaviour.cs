@@ -35,12 +35,13 @@ public class PlayerBehaviour : Character
             return;
         }
         instance = this;
+        // The camp's HealthUpgrade purchase is read here, before ManagerLevel.Start takes the base
+        // health, as Weapon and EnemyBehaviour read theirs.
+        if (PlayerPrefs.GetInt("Upgrade_HealthUpgrade") > 0) ApplyUpgrade("HealthUpgrade");
     }
 
     private void Start()
     {
-        // The camp's HealthUpgrade purchase is read here, as Weapon and EnemyBehaviour read theirs.
-        if (PlayerPrefs.GetInt("Upgrade_HealthUpgrade") > 0) ApplyUpgrade("HealthUpgrade");
         currentHealth = maxHealth;
         rig = GetComponent<Rigidbody2D>();
         sprite = GetComponent<SpriteRenderer>();

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -46,10 +47,18 @@ public class ScoreManager : MonoBehaviour
     /// <summary>
     /// Points turn into one coin per pointsPerCoin, 100 by default, the points of one kill. The
     /// stage coins are added to "TotalCoins" before the summary starts, as HudManager.CountCoins
-    /// reads the total as already saved.
+    /// reads the total as already saved. The figures are taken a frame later, once the objects
+    /// destroyed as the stage ended, such as the boss, have sent their points and kills.
     /// </summary>
     public void EndStage()
     {
+        StartCoroutine(PayStage());
+    }
+
+    private IEnumerator PayStage()
+    {
+        yield return null;
+
         int coinsFromPoints = points / pointsPerCoin;
         int stageCoins = coins + coinsFromPoints;
 

@@ -43,10 +43,11 @@ public class WoodenBox : MonoBehaviour
             {
                 // Coins are spaced evenly around a circle. Eight coins sit 45 degrees apart.
                 float angle = i * Mathf.PI * 2 / numberOfCoins;
-                // This is an offset of spawnRadius length, not a world position.
+                // An offset of spawnRadius length from the box, where MoveCoin ends the coin.
                 Vector3 finalPosition = new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0) * spawnRadius;
                 GameObject coin = Instantiate(coinPrefab, transform.position, Quaternion.identity);
-                StartCoroutine(MoveCoin(coin, finalPosition));
+                // The move runs on the coin, so it outlives the box destroyed below.
+                coin.GetComponent<Coin>().StartCoroutine(MoveCoin(coin, finalPosition));
             }
         }
            
@@ -75,11 +76,11 @@ public class WoodenBox : MonoBehaviour
         {
             time += Time.deltaTime / coinFinalFallTime;
 
-            coin.transform.position = Vector3.Lerp(initialTargetPosition, finalPosition, time);
+            coin.transform.position = Vector3.Lerp(initialTargetPosition, startPosition + finalPosition, time);
             yield return null;
         }
 
-        coin.transform.position = finalPosition;
+        coin.transform.position = startPosition + finalPosition;
     }
 
     private void UpdateHealth()

@@ -187,12 +187,19 @@ public class Xp : MonoBehaviour
     /// </summary>
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        // Pickup is refused while a level-up is pending; the orb stays in place, and a new trigger
-        // entry is needed to collect it later.
+        // Pickup is refused while a level-up is pending; the orb stays on the player, and
+        // OnTriggerStay2D collects it once the level-up panel has closed.
         if (collision.gameObject.tag == "Player"&& !GameManager.Instance.IsLevelUp)
         {
             PlayerBehaviour.Instance.GetComponent<ManagerLevel>().GainXP(XpGain);
+            // Inactive, the orb gets no further trigger call before Destroy removes it.
+            gameObject.SetActive(false);
             Destroy(gameObject);
         }
+    }
+
+    private void OnTriggerStay2D(Collider2D collision)
+    {
+        OnTriggerEnter2D(collision);
     }
 }

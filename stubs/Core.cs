@@ -45,11 +45,13 @@ namespace UnityEngine
         internal GameObject(string name, bool rect)
         {
             this.name = name;
-            transform = rect ? new RectTransform() : new Transform();
-            Engine.Attach(this, transform);
+            own = rect ? new RectTransform() : new Transform();
+            Engine.Attach(this, own);
         }
 
-        public Transform transform { get; }
+        internal readonly Transform own;
+        /// <summary>As in the engine, a destroyed object's transform can't be read.</summary>
+        public Transform transform => destroyed ? throw new MissingReferenceException($"The object '{name}' has been destroyed.") : own;
         public GameObject gameObject => this;
         public string tag { get => tagName; set => tagName = Engine.CheckTag(value); }
         public bool activeSelf => active;

@@ -16,6 +16,11 @@ namespace UnityEngine
         public UnityException(string message) : base(message) { }
     }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public static class Time
     {
         public static float timeScale { get; set; } = 1;

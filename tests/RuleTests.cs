@@ -105,9 +105,10 @@ public class RuleTests
     }
 
     [Fact]
-    public void SpecialTraitsShrinkDoubleRushAndExplode()
+    public void SpecialTraitsShrinkDoubleRushExplodeOnceAndLoopOnce()
     {
         Start("SampleScene");
+        Special(EnemyType.Banjo, new Vector2(-8, -8));
         var mini = Special(EnemyType.Mini, new Vector2(6, 4));
         Assert.Equal(0.5f, mini.transform.localScale.x);
         Assert.Equal(1.2f * 1.5f, mini.Get<float>("speed"), 3);
@@ -126,21 +127,36 @@ public class RuleTests
         float health = Player.GetCurrentHealth();
         Do("wait 0.3");
         Assert.True(boomer == null);
-        Assert.True(Count("Explosion(Clone)") > 0);
+        Assert.Equal(1, Count("Explosion(Clone)"));
         Assert.True(health - Player.GetCurrentHealth() >= blast - 2);
         Assert.True(bystander == null || bystander.GetCurrentHealth() <= bystanderHealth - blast);
+        Do("wait 5");
+        Assert.Single(Engine.Log, "Old man with banjo is buffing nearby zombies.");
     }
 
     [Fact]
-    public void SpawnerOddsRiseOneStepPerCallPastEachThresholdAndSpecialsComeWhenEnabled()
+    public void SpawnerOddsRiseOneStepPerCallPastEachThresholdAndSpecialsCome()
     {
         Start("SampleScene");
-        var spawner = One<SpawnerController>().With(("canSpecialEnemy", true));
+        var spawner = One<SpawnerController>();
         GameManager.Instance.GameTimer = 95;
         Assert.True(Until(() => spawner.Get<int>("spawnIndexTimer") > 1, 6));
         Do("wait 4");
         Assert.Equal((4, 120f), (spawner.Get<int>("spawnIndexTimer"), spawner.Get<float>("nextThreshold")));
         Assert.True(Until(() => Count("SpecialZombie(Clone)") > 0, 12));
+    }
+
+    [Fact]
+    public void BossDashesAtItsDashSpeedAndWalksBackToItsSpawnPointOutOfReach()
+    {
+        Start("SampleScene");
+        var boss = One<EnemyBossBehaviour>();
+        Do("wait 0.5");
+        Assert.Equal(boss.Get<float>("dashSpeed"), boss.GetComponent<Rigidbody2D>().velocity.magnitude, 3);
+        boss.With(("dashSpeed", 0f));
+        float x = boss.transform.position.x;
+        Do("wait 1");
+        Assert.True(boss.transform.position.x > x);
     }
 
     [Fact]
@@ -152,11 +168,13 @@ public class RuleTests
         Do("wait 0.1");
         Assert.Equal((2, 140f, 100f), (Player.GetLevel(), Player.GetCurrentXp(), Player.GetXp()));
         var orb = Spawn(Prefab(0).GetComponent<EnemyBehaviour>().Get<GameObject>("dropXp"), Player.transform.position);
+        orb.GetComponent<Xp>().XpGain = 10;
         Do("wait 0.1");
         Assert.True(orb != null);
         GameManager.Instance.IsLevelUp = false;
         Do("wait 0.1");
-        Assert.Equal((3, 40f, 150f), (Player.GetLevel(), Player.GetCurrentXp(), Player.GetXp()));
+        Assert.True(orb == null);
+        Assert.Equal((3, 50f, 150f), (Player.GetLevel(), Player.GetCurrentXp(), Player.GetXp()));
         GameManager.Instance.IsLevelUp = false;
         level.GainXP(110);
         GameManager.Instance.IsLevelUp = false;
@@ -233,10 +251,10 @@ public class RuleTests
         var enemy = Enemy(new Vector2(4, 4));
         enemy.With(("defense", 50f));
         Do("wait 0.05");
-        var bullet = Spawn(Bullet, enemy.transform.position + new Vector3(-0.45f, 0, 0));
+        var bullet = Spawn(Bullet, enemy.transform.position + new Vector3(-0.45f, -0.2f, 0));
         Do("wait 0.05");
         Assert.Equal(2, Count("BulletFragment(Clone)"));
-        Assert.Equal(1, Count("FireBullet(Clone)"));
+        Assert.Equal(2, Count("FireBullet(Clone)"));
         float x = bullet.transform.position.x;
         Do("wait 0.1");
         Assert.True(bullet.transform.position.x < x);
@@ -338,7 +356,7 @@ public class RuleTests
         var axe = Object.Instantiate(Card("Thunder Rose").standSO.magicProjectiles[2], Player.transform);
         Do("aim 0 1");
         float highest = 0;
-        Assert.True(Until(() => { highest = Mathf.Max(highest, axe.transform.position.y); return axe == null; }, 5));
+        Assert.True(Until(() => { if (axe == null) return true; highest = Mathf.Max(highest, axe.transform.position.y); return false; }, 5));
         Assert.InRange(highest, 2, 3);
     }
 }

@@ -82,14 +82,16 @@ public class StageTests
     }
 
     [Fact]
-    public void WitchPoisonsThePlayerAndDropsItsExtraXp()
+    public void TheSpawnersWitchPoisonsThePlayerAndDropsItsExtraXp()
     {
         Start("SampleScene");
-        var prefab = Prefab(1);
-        prefab.GetComponent<EnemySpecialBehaviour>().Get<List<EnemySO>>("enemySO").RemoveAll(k => k.enemyType != EnemyType.Witch);
-        var witch = Spawn(prefab, new Vector2(4, 0)).GetComponent<EnemySpecialBehaviour>();
+        Prefab(1).GetComponent<EnemySpecialBehaviour>().Get<List<EnemySO>>("enemySO").RemoveAll(k => k.enemyType != EnemyType.Witch);
+        Assert.True(Until(() => Count("SpecialZombie(Clone)") > 0, 25));
+        var witch = One<EnemySpecialBehaviour>();
         Assert.True(Until(() => Player.GetComponent<SpriteRenderer>().color.Equals(Color.green), 8));
-        Assert.True(Player.GetCurrentHealth() < 100);
+        float health = Player.GetCurrentHealth();
+        Do("wait 2");
+        Assert.True(Player.GetCurrentHealth() < health);
         int level = witch.Get<int>("level");
         witch.SetDamege(1000);
         Do("wait 0.3");
@@ -117,6 +119,9 @@ public class StageTests
         Assert.True(boss == null);
         Assert.False(GameManager.Instance.IsLose);
         Assert.True(Named("TitleWin").activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt("TotalCoins"));
+        Do("wait 8");
+        Assert.Equal(("100", "1"), (Text("Points"), Text("Kills")));
     }
 
     [Fact]
@@ -218,8 +223,10 @@ public class StageTests
         Assert.Equal(1, Count("WoodenBox"));
         int coins = Count("Coin(Clone)");
         Assert.InRange(coins, 5, 9);
-        Player.transform.position = new Vector3(3, -2, 0);
-        Do("wait 0.1");
+        Do("wait 0.8");
+        var spread = Object.FindObjectsOfType<Coin>();
+        Assert.All(spread, coin => Assert.Equal(1, Vector2.Distance(coin.transform.position, new Vector2(3, -2)), 3));
+        foreach (var coin in spread) { Player.transform.position = coin.transform.position; Do("wait 0.05"); }
         Assert.Equal(coins, Score("coins"));
         Assert.Contains("coin", Engine.Sounds);
         Assert.Contains(Object.FindObjectsOfType<TMPro.TextMeshProUGUI>(), t => t.text == "+1");
