@@ -187,9 +187,9 @@ public class Xp : MonoBehaviour
     /// </summary>
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        // Pickup is refused while a level-up is pending; the orb stays on the player, and
-        // OnTriggerStay2D collects it once the level-up panel has closed.
-        if (collision.gameObject.tag == "Player"&& !GameManager.Instance.IsLevelUp)
+        // Pickup is refused while the game is paused by a level-up or the stage's end; the orb
+        // stays on the player, and OnTriggerStay2D collects it once a level-up panel has closed.
+        if (collision.gameObject.tag == "Player"&& !GameManager.Instance.IsPause)
         {
             PlayerBehaviour.Instance.GetComponent<ManagerLevel>().GainXP(XpGain);
             // Inactive, the orb gets no further trigger call before Destroy removes it.

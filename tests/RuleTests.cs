@@ -171,7 +171,7 @@ public class RuleTests
         orb.GetComponent<Xp>().XpGain = 10;
         Do("wait 0.1");
         Assert.True(orb != null);
-        GameManager.Instance.IsLevelUp = false;
+        GameManager.Instance.IsLevelUp = GameManager.Instance.IsPause = false;
         Do("wait 0.1");
         Assert.True(orb == null);
         Assert.Equal((3, 50f, 150f), (Player.GetLevel(), Player.GetCurrentXp(), Player.GetXp()));

@@ -114,13 +114,16 @@ public class StageTests
         Do("wait 0.1");
         Assert.Equal(88, Player.GetCurrentHealth());
         Assert.True(boss.Get<bool>("isBossParalyzed"));
-        boss.With(("currentHealth", 0f));
-        Do("wait 0.1");
+        Do("aim 1 0");
+        for (int shot = 0; shot < 30 && boss != null; shot++) Do("fire", "wait 0.4");
         Assert.True(boss == null);
         Assert.False(GameManager.Instance.IsLose);
         Assert.True(Named("TitleWin").activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("TotalCoins"));
+        Assert.True(Until(() => Object.FindObjectsOfType<Xp>().All(orb => Vector2.Distance(orb.transform.position, Player.transform.position) < 0.01f), 10));
         Do("wait 8");
+        Assert.False(GameManager.Instance.IsLevelUp);
+        Assert.Equal(("Retry", 1), (Selected, PlayerPrefs.GetInt("TotalCoins")));
         Assert.Equal(("100", "1"), (Text("Points"), Text("Kills")));
     }
 
