@@ -43,7 +43,7 @@ namespace Host
                 ("defaultMusicClip", Clip("music_default")),
                 ("defaultEnviormentClip", Clip("ambience_default")),
                 ("clipMusic", Clips("music_mainmenu", "music_camping", "music_stage", "music_boss", "music_loading")),
-                ("clipEnviorment", Clips("ambience_mainmenu", "ambience_camping", "ambience_stage", "ambience_boss")),
+                ("clipEnviorment", Clips("ambience_mainmenu", "ambience_camping", "ambience_stage", "ambience_boss", "ambience_loading")),
                 ("clipClick", Clip("click")),
                 ("clipDodge", Clip("dodge")));
             Obj("LocalizationManager", null, typeof(LocalizationManager));

@@ -47,8 +47,9 @@ namespace Host
             Text("WinText", win.transform, "", "end_win");
             var lose = Panel("TitleLose", end.transform, false);
             Text("LoseText", lose.transform, "", "end_lose");
+            // Back to camp follows either outcome and takes the focus; only a loss adds Retry, so
+            // the scene leaves out the win's button group.
             var buttonsLose = Panel("ButtonsLose", end.transform, false);
-            var buttonsWin = Panel("ButtonsWin", end.transform, false);
             var popUp = Engine.Prefab("DamagePopUp", typeof(Rigidbody2D));
             Text("Value", popUp.transform);
 
@@ -57,8 +58,8 @@ namespace Host
             Button("Restart", pause.transform, game.RestartLevel, "pause_restart");
             Button("PauseOptions", pause.transform, () => options.SetActive(true), "menu_options");
             Button("OptionsBack", options.transform, () => options.SetActive(false), "menu_back");
-            var retry = Button("Retry", buttonsLose.transform, game.RestartLevel, "end_retry");
-            Button("Camp", buttonsWin.transform, () => SceneLoader.Instance.LoadScene("Camping"), "end_camp");
+            Button("Retry", buttonsLose.transform, game.RestartLevel, "end_retry");
+            var camp = Button("Camp", end.transform, () => SceneLoader.Instance.LoadScene("Camping"), "end_camp");
             canvas.gameObject.Add<HudManager>(
                 ("lifeBar", Image("LifeBar", canvas)), ("lifeText", Text("LifeText", canvas)),
                 ("xpBar", Image("XpBar", canvas)), ("xpText", Text("XpText", canvas)), ("levelText", Text("LevelText", canvas)),
@@ -68,9 +69,9 @@ namespace Host
                 ("pointsText", Text("Points", end.transform)), ("coinsText", Text("Coins", end.transform)),
                 ("coinsUpdadeText", Text("CoinsUpdate", end.transform)), ("totalCoinsText", Text("TotalCoins", end.transform)),
                 ("timeText", Text("Time", end.transform)), ("killsText", Text("Kills", end.transform)),
-                ("countDuration", 0.05f), ("buttonsLose", buttonsLose), ("buttonsWin", buttonsWin));
+                ("countDuration", 0.05f), ("buttonsLose", buttonsLose));
             Obj("ScoreManager", null, typeof(ScoreManager));
-            Obj("MenuManager").Add<MenuManager>(("firstButtonPause", resume), ("firstButtonEndGame", retry));
+            Obj("MenuManager").Add<MenuManager>(("firstButtonPause", resume), ("firstButtonEndGame", camp));
 
             Obj("ManagerUpgrade").Add<ManagerUpgrade>(("m_TargetTypeZ", Ui("UpgradesRow0", canvas).transform),
                 ("m_TargetTypeO", Ui("UpgradesRow1", canvas).transform), ("cardIcon", Engine.Prefab("UpgradeIcon", typeof(RectTransform), typeof(Image))));

@@ -75,9 +75,10 @@ public class Bullet : MonoBehaviour
             if (reboundCont < maxRebound)
             {
                 isRebound = true;
-                // Negating spd reverses the Translate direction. reboundCont counts how many
-                // bounces are used.
+                // Negating spd reverses the Translate direction, and a fragment's velocity is
+                // reversed with it. reboundCont counts how many bounces are used.
                 spd *= -1;
+                if (isFraction) GetComponent<Rigidbody2D>().velocity *= -1;
                 reboundCont += 1;
             }
             else if (reboundCont >= maxRebound)

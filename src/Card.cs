@@ -59,11 +59,11 @@ public class Card : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IP
             Shuffle(CardSO);
         }
 
-        // Drawn before CardsShop filters the pool, so the first draw can be a card not yet
+        CardsShop();
+
+        // Drawn after CardsShop filters the pool, so the first draw is never a card not yet
         // unlocked.
         RandomCard = GetRandomCardSO();
-
-        CardsShop();
 
         button.onClick.AddListener(OnClick);
     }

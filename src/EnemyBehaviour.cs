@@ -583,15 +583,15 @@ public class EnemyBehaviour : Character
     /// </summary>
     private IEnumerator ReverseCoroutine()
     {
-        // Negating speed makes MoveTowards go backwards for 3 seconds; a collision that resets
-        // speed in the meantime makes the second negation leave it reversed.
+        // Negating speed makes MoveTowards go backwards for 3 seconds.
         speed *= -1f;
 
         // Wait for the specified delay
         yield return new WaitForSeconds(3);
 
-        // Revert to the original speed
-        speed *= -1f;
+        // Revert to the original speed; a collision or paralysis that reset speed in the meantime
+        // already made it positive, so it stays so.
+        speed = Mathf.Abs(speed);
     }
 
     /// <summary>

@@ -177,8 +177,8 @@ public class EnemyBossBehaviour : EnemyBehaviour
         }
 
         // Each pass rewrites the same stats from bossSO, so only the last pass counts. The level
-        // factor is added rather than multiplied: at level 10 the attack is base + 2 and the
-        // health is base + 3.5, rounded.
+        // factor multiplies the base: at level 10 the attack is base x 2 and the health is
+        // base x 3.5, rounded.
         for (int i = 0; i < level; i++)
         {
             if (level == nextPoints)
@@ -190,9 +190,9 @@ public class EnemyBossBehaviour : EnemyBehaviour
             float multiFactorHealth = 1 + level * 0.25f;
             float multiFactorTypeDefence = 1 + level * 0.10f;
 
-            attack = Mathf.RoundToInt(bossSO.attack + multiFactorTypeAtackPlayer);
-            defense = Mathf.RoundToInt(bossSO.defense + multiFactorTypeDefence);
-            maxHealth = Mathf.RoundToInt(bossSO.health + multiFactorHealth);
+            attack = Mathf.RoundToInt(bossSO.attack * multiFactorTypeAtackPlayer);
+            defense = Mathf.RoundToInt(bossSO.defense * multiFactorTypeDefence);
+            maxHealth = Mathf.RoundToInt(bossSO.health * multiFactorHealth);
             currentHealth = maxHealth;
         }
     }

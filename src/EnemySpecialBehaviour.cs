@@ -218,10 +218,13 @@ public class EnemySpecialBehaviour : EnemyBehaviour
     /// <summary>
     /// Stops the spell and shows its area animation. Each player caught within poisonRadius is
     /// poisoned, and the spell is removed after poisonDuration. Both the trigger and the area
-    /// coroutine can call this for the same spell.
+    /// coroutine can call this for the same spell; only the first call bursts it, and turns its
+    /// EnemyProjectile off to mark it.
     /// </summary>
     public void ActivatePoisonEffect(Vector3 position, GameObject poisonSpell)
     {
+        if (!poisonSpell.GetComponent<EnemyProjectile>().enabled) return;
+        poisonSpell.GetComponent<EnemyProjectile>().enabled = false;
         poisonSpell.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         poisonSpell.GetComponent<ManagerAnimation>().SetBool("area", true);
 
@@ -314,6 +317,8 @@ public class EnemySpecialBehaviour : EnemyBehaviour
             isTypeBuffApplied = true;
             gameObject.transform.localScale *= 0.5f;
             speed *= 1.5f;
+            // Kept as the speed that collisions and paralysis restore.
+            initialSpeed *= 1.5f;
         }
     }
 

@@ -95,16 +95,16 @@ public class HudManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Animates the stage coins first, then the saved "TotalCoins" running total from its pre-stage
-    /// value up to the stored value. This assumes the stage coins were already added to
+    /// Animates the stage coins first, from zero, then the saved "TotalCoins" running total from its
+    /// pre-stage value up to the stored value. This assumes the stage coins were already added to
     /// PlayerPrefs.
     /// </summary>
     IEnumerator CountCoins(int coinsFromPoints, int totalCoins)
     {
-        // Start value is the saved total minus this stage's coins, so with 500 saved and 120
-        // earned the count starts at 380.
-        int currentCoins = PlayerPrefs.GetInt("TotalCoins") - totalCoins;
-        int currentTotalCoins = currentCoins;
+        int currentCoins = 0;
+        // The total starts at the saved total minus this stage's coins, so with 500 saved and 120
+        // earned it starts at 380.
+        int currentTotalCoins = PlayerPrefs.GetInt("TotalCoins") - totalCoins;
 
         while (currentCoins < totalCoins && !isSkipping)
         {
@@ -138,8 +138,9 @@ public class HudManager : MonoBehaviour
             }
         }
 
-        // On skip or finish, only the stage coins label is set to its final value here.
+        // On skip or finish, both labels are set to their final values here.
         coinsText.text = totalCoins.ToString();
+        totalCoinsText.text = PlayerPrefs.GetInt("TotalCoins").ToString();
         isSkipping = false;
     }
 
@@ -211,18 +212,19 @@ public class HudManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Null checks let a scene leave out either button group or the MenuManager.
+    /// Shows the button group of the outcome, as ShowEndStageHUD shows its title. Null checks let a
+    /// scene leave out either button group or the MenuManager.
     /// </summary>
     IEnumerator ShowButtons()
     {
         yield return new WaitForSeconds(1f);
 
-        if(buttonsLose != null)
+        if(buttonsLose != null && GameManager.Instance.IsLose)
         {
             buttonsLose.SetActive(true);
         }
 
-        if(buttonsWin != null)
+        if(buttonsWin != null && !GameManager.Instance.IsLose)
         {
             buttonsWin.SetActive(true);
         }

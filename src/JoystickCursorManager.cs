@@ -30,13 +30,14 @@ public class JoystickCursorManager : MonoBehaviour
         if (Mathf.Abs(joystickX) > 0.1f || Mathf.Abs(joystickY) > 0.1f)
         {
             isUsingJoystick = true;
+            Cursor.visible = false;
             Vector2 joystickDirection = new Vector2(joystickX, joystickY);
             currentCursorPosition += joystickDirection * cursorSpeed * Time.deltaTime;
 
-            // The cursor is clamped to the range 0 to pixelRect size, measured in the cursor's
-            // anchoredPosition space.
-            currentCursorPosition.x = Mathf.Clamp(currentCursorPosition.x, 0, canvas.pixelRect.width);
-            currentCursorPosition.y = Mathf.Clamp(currentCursorPosition.y, 0, canvas.pixelRect.height);
+            // The cursor is clamped to the pixelRect around the canvas pivot, the same space the
+            // mouse mode below measures it in.
+            currentCursorPosition.x = Mathf.Clamp(currentCursorPosition.x, -canvas.pixelRect.width / 2, canvas.pixelRect.width / 2);
+            currentCursorPosition.y = Mathf.Clamp(currentCursorPosition.y, -canvas.pixelRect.height / 2, canvas.pixelRect.height / 2);
 
             cursorTransform.anchoredPosition = currentCursorPosition;
             lastCursorPosition = currentCursorPosition;

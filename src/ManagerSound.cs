@@ -56,7 +56,7 @@ public class ManagerSound : MonoBehaviour
     }
 
     /// <summary>
-    /// clipMusic needs at least 5 entries and clipEnviorment at least 4, or this throws on startup.
+    /// clipMusic and clipEnviorment need at least 5 entries each, or this throws on startup.
     /// </summary>
     private void InitializeClips()
     {
@@ -73,7 +73,7 @@ public class ManagerSound : MonoBehaviour
             { SceneType.MainMenu, clipEnviorment[0] },
             { SceneType.Camping, clipEnviorment[1] },
             { SceneType.SampleScene, clipEnviorment[2] },
-            { SceneType.LoadingScene, clipMusic[4] },
+            { SceneType.LoadingScene, clipEnviorment[4] },
         };
 
         eventMusicClips = new Dictionary<EventType, AudioClip>

@@ -134,12 +134,12 @@ public class ScreenSettingsManager : MonoBehaviour
 
     /// <summary>
     /// resolutionIndex indexes filteredResolutions, not Screen.resolutions. The current fullscreen
-    /// mode is kept.
+    /// mode is kept, and the option's refresh rate is asked for.
     /// </summary>
     public void SetResolution(int resolutionIndex)
     {
         Resolution resolution = filteredResolutions[resolutionIndex];
-        Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreenMode);
+        Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreenMode, resolution.refreshRate);
     }
 
     public void SetFullscreenMode(int modeIndex)

@@ -149,7 +149,8 @@ public class StandBehaviour : MonoBehaviour
     private void Update()
     {
         mousePosition = Input.mousePosition;
-        targetMousePosition = Camera.main.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, mousePosition.z));
+        // The camera's distance as depth puts the point on the game's plane, at z 0.
+        targetMousePosition = Camera.main.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, -Camera.main.transform.position.z));
 
         // Example: player speed 5 gives (5 - 0.25) * 0.05 = 0.2375. At 0.25 or below the factor is
         // zero or negative, and Lerp clamps it, so the stand does not move.
@@ -366,7 +367,9 @@ public class StandBehaviour : MonoBehaviour
                 Vector2 direction = Quaternion.Euler(0, 0, angle) * Vector2.up;
                 Vector2 spawnPosition = (Vector2)transform.position + direction * 0.2f;
                 GameObject fire = Instantiate(magicProjectile[1], spawnPosition, Quaternion.Euler(0, 0, angle + 75));
-                fire.GetComponent<Rigidbody2D>().velocity = direction * (50f * Time.deltaTime);
+                // Scaled by the fixed physics step, not the frame time, so the speed does not
+                // depend on the frame rate.
+                fire.GetComponent<Rigidbody2D>().velocity = direction * (50f * Time.fixedDeltaTime);
             }
             currDelayUltimate = 0;
         }
@@ -393,7 +396,9 @@ public class StandBehaviour : MonoBehaviour
         // Normalized, so the wall's speed does not depend on how far away the click was.
         directionWall = (targetMousePosition - transform.position).normalized;
 
-        wall.GetComponent<Rigidbody2D>().velocity = directionWall * (80f * Time.deltaTime);
+        // Scaled by the fixed physics step, not the frame time, so the speed does not depend on
+        // the frame rate.
+        wall.GetComponent<Rigidbody2D>().velocity = directionWall * (80f * Time.fixedDeltaTime);
 
         Destroy(wall, 5f);
 

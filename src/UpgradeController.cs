@@ -101,9 +101,9 @@ public class UpgradeController : MonoBehaviour
      /// </summary>
      public int AttackCritical()
     {
-        // Range(int, int) excludes the upper bound and this test uses <=, so with generalChance 20
-        // and criticalChance 1 the odds are 2 in 20, and a criticalChance of 0 still hits 1 in 20.
-        if(UnityEngine.Random.Range(0, generalChance) <= criticalChance)
+        // Strict <, as for the other rolls, so with generalChance 20 and criticalChance 1 the odds
+        // are 1 in 20, and a criticalChance of 0 never hits.
+        if(UnityEngine.Random.Range(0, generalChance) < criticalChance)
         {
             return  criticalDamege;
         }

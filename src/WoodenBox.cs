@@ -93,7 +93,8 @@ public class WoodenBox : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.gameObject.tag == "Bullet") 
+        // A broken box takes no more hits, so two bullets in one frame break it once.
+        if (collision.gameObject.tag == "Bullet" && currentHealth > 0) 
         {
             // Every bullet deals 1 damage, so the box breaks after health hits.
             currentDamage = 1f;

@@ -26,6 +26,7 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
         /// <summary>Scaled frame time; the fixed step inside FixedUpdate and physics messages.</summary>
         public static float deltaTime => Engine.inFixed ? Engine.FixedStep : Engine.delta;
+        public static float fixedDeltaTime => Engine.FixedStep;
     }
 
     public class YieldInstruction { }
@@ -149,16 +150,18 @@ namespace UnityEngine
 
         public static Resolution[] resolutions =>
             modes.Select(m => new Resolution { width = m[0], height = m[1], refreshRate = 60 }).ToArray();
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = refreshRate };
         public static int width { get; private set; }
         public static int height { get; private set; }
+        static int refreshRate;
         public static FullScreenMode fullScreenMode { get; set; }
         public static bool fullScreen { get; set; }
 
-        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
+        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode, int preferredRefreshRate = 60)
         {
             Screen.width = width;
             Screen.height = height;
+            refreshRate = preferredRefreshRate;
             fullScreenMode = fullscreenMode;
         }
 

@@ -135,6 +135,20 @@ public class RuleTests
     }
 
     [Fact]
+    public void WitchSpellPoisonsThePlayerOnceThoughItLastsPastItsBurst()
+    {
+        Start("SampleScene");
+        One<EnemyBossBehaviour>().With(("dashSpeed", 0f));
+        Upgrades.With(("dodgechance", 0));
+        Player.transform.position = new Vector3(-9, -9, 0);
+        var witch = Special(EnemyType.Witch, new Vector2(-6.6f, -9)).With(("speed", 0f), ("initialSpeed", 0f));
+        Assert.True(Until(() => Player.GetComponent<SpriteRenderer>().color.Equals(Color.green), 10));
+        float health = Player.GetCurrentHealth();
+        Do("wait 3");
+        Assert.Equal(health - (Mathf.CeilToInt(witch.Get<float>("attack") / 2) - Player.GetDefense()), Player.GetCurrentHealth());
+    }
+
+    [Fact]
     public void SpawnerOddsRiseOneStepPerCallPastEachThresholdAndSpecialsCome()
     {
         Start("SampleScene");
@@ -327,6 +341,7 @@ public class RuleTests
         Do("wait 3.2");
         Assert.True(Player.GetCurrentHealth() >= 60);
         Do("click");
+        Assert.Equal(1.6f, Named("FireWall(Clone)").GetComponent<Rigidbody2D>().velocity.magnitude, 3);
         var names = new[] { "FireWall(Clone)", "BlackHole(Clone)", "DragonBreath(Clone)", "DragonRoar(Clone)", "PhoenixFlame(Clone)",
             "ShadowSmoke(Clone)", "ShockWave(Clone)", "DragonFire(Clone)", "Axe(Clone)" };
         var seen = names.ToDictionary(n => n, n => 0);
@@ -343,7 +358,7 @@ public class RuleTests
     {
         Start("SampleScene");
         var paralyzed = Enemy(new Vector2(5, 4));
-        var reversed = Enemy(new Vector2(-5, 4));
+        var reversed = Enemy(new Vector2(-5, 4)).With(("currentHealth", 1000f));
         var pulled = Enemy(new Vector2(5, -4));
         Spawn(Card("Shadow Whisper").standSO.magicProjectiles[0], paralyzed.transform.position);
         Spawn(Card("Queen Clock").standSO.magicProjectiles[0], reversed.transform.position);
@@ -352,6 +367,11 @@ public class RuleTests
         Assert.True(paralyzed.Get<bool>("isParalyzed"));
         Assert.Equal(Color.yellow, paralyzed.GetComponent<SpriteRenderer>().color);
         Assert.True(reversed.Get<float>("speed") < 0);
+        Player.transform.position = reversed.transform.position + new Vector3(0.7f, 0, 0);
+        Do("wait 0.1");
+        Player.transform.position = Vector3.zero;
+        Do("wait 3");
+        Assert.True(reversed.Get<float>("speed") > 0);
         Assert.True(pulled.transform.position.x > 6);
         var axe = Object.Instantiate(Card("Thunder Rose").standSO.magicProjectiles[2], Player.transform);
         Do("aim 0 1");

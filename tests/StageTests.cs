@@ -106,16 +106,16 @@ public class StageTests
         Do("wait 2.5");
         var boss = One<EnemyBossBehaviour>();
         Assert.Equal("Iron Maiden", Text("BossName"));
-        Assert.Equal("64 / 64", Text("BossLife"));
-        Assert.Equal((14f, 4f), (boss.Get<float>("attack"), boss.Get<float>("defense")));
+        Assert.Equal("210 / 210", Text("BossLife"));
+        Assert.Equal((24f, 4f), (boss.Get<float>("attack"), boss.Get<float>("defense")));
         Assert.Equal("music_boss", ManagerSound.Instance.audioSourceMusic.clip.name);
         Assert.True(boss.GetComponent<Rigidbody2D>().velocity.x < 0);
         boss.transform.position = new Vector3(0.9f, 0, 0);
         Do("wait 0.1");
-        Assert.Equal(88, Player.GetCurrentHealth());
+        Assert.Equal(78, Player.GetCurrentHealth());
         Assert.True(boss.Get<bool>("isBossParalyzed"));
         Do("aim 1 0");
-        for (int shot = 0; shot < 30 && boss != null; shot++) Do("fire", "wait 0.4");
+        for (int shot = 0; shot < 40 && boss != null; shot++) Do("fire", "wait 0.4");
         Assert.True(boss == null);
         Assert.False(GameManager.Instance.IsLose);
         Assert.True(Named("TitleWin").activeSelf);
@@ -123,7 +123,7 @@ public class StageTests
         Assert.True(Until(() => Object.FindObjectsOfType<Xp>().All(orb => Vector2.Distance(orb.transform.position, Player.transform.position) < 0.01f), 10));
         Do("wait 8");
         Assert.False(GameManager.Instance.IsLevelUp);
-        Assert.Equal(("Retry", 1), (Selected, PlayerPrefs.GetInt("TotalCoins")));
+        Assert.Equal(("Camp", 1, 0), (Selected, PlayerPrefs.GetInt("TotalCoins"), Count("Retry")));
         Assert.Equal(("100", "1"), (Text("Points"), Text("Kills")));
     }
 
@@ -277,7 +277,7 @@ public class StageTests
         Do("wait 8");
         Assert.Equal(("200", "2", "3", "53"), (Text("Points"), Text("Kills"), Text("Coins"), Text("TotalCoins")));
         Assert.Equal("0:00", Text("Time"));
-        Assert.Equal("Retry", Selected);
+        Assert.Equal(("Camp", 1), (Selected, Count("Retry")));
     }
 
     [Fact]
@@ -326,8 +326,11 @@ public class StageTests
         Assert.Equal(20 + camera.position.x * 0.3f, layer.position.x, 1);
         var cursor = (RectTransform)Named("Cursor").transform;
         Do("aim 1 0", "wait 0.5");
-        Assert.InRange(cursor.anchoredPosition.x, 450, 550);
+        Assert.InRange(cursor.anchoredPosition.x, -510, -410);
         Do("aim 0 0", "click", "mouse 100 200");
         Assert.Equal(new Vector2(-860, -340), cursor.anchoredPosition);
+        Do("aim 0 1", "wait 0.1");
+        Assert.Equal(-860, cursor.anchoredPosition.x);
+        Assert.InRange(cursor.anchoredPosition.y, -250, -230);
     }
 }
