@@ -149,8 +149,9 @@ public class StandBehaviour : MonoBehaviour
     private void Update()
     {
         mousePosition = Input.mousePosition;
-        // The camera's distance as depth puts the point on the game's plane, at z 0.
-        targetMousePosition = Camera.main.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, -Camera.main.transform.position.z));
+        targetMousePosition = Camera.main.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, mousePosition.z));
+        // The point takes the camera's depth; on the game's plane, z 0, it aims in 2D.
+        targetMousePosition.z = 0f;
 
         // Example: player speed 5 gives (5 - 0.25) * 0.05 = 0.2375. At 0.25 or below the factor is
         // zero or negative, and Lerp clamps it, so the stand does not move.
