@@ -149,7 +149,7 @@ public class StandBehaviour : MonoBehaviour
     private void Update()
     {
         mousePosition = Input.mousePosition;
-        targetMousePosition = Camera.main.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, mousePosition.z));
+        targetMousePosition = Camera.main.ScreenToWorldPoint(mousePosition);
         // The point takes the camera's depth; on the game's plane, z 0, it aims in 2D.
         targetMousePosition.z = 0f;
 
@@ -452,7 +452,7 @@ public class StandBehaviour : MonoBehaviour
         // is switched off, and isShadowMode clears 5 s after that.
         yield return new WaitForSeconds(25);
 
-        PlayerBehaviour.Instance.GetComponent<UpgradeController>().ShadowMode((int)10, 1000, true);
+        PlayerBehaviour.Instance.GetComponent<UpgradeController>().ShadowMode(10, 1000, true);
 
         isShadowMode = true;
 
@@ -556,7 +556,7 @@ public class StandBehaviour : MonoBehaviour
     {
         yield return new WaitForSeconds(25);
 
-        PlayerBehaviour.Instance.GetComponent<UpgradeController>().DragonMode((int)10, 100, true);
+        PlayerBehaviour.Instance.GetComponent<UpgradeController>().DragonMode(10, 100, true);
 
         isDragonMode = true;
 
