@@ -199,9 +199,7 @@ public class EnemyBossBehaviour : EnemyBehaviour
 
     private void FlipSprite()
     {
-        Vector3 direction;
-
-        direction = PlayerBehaviour.Instance.transform.position - transform.position;
+        Vector3 direction = PlayerBehaviour.Instance.transform.position - transform.position;
 
         gameObject.GetComponent<SpriteRenderer>().flipX = Mathf.Sign(direction.x) < 0;
     }

@@ -157,9 +157,7 @@ public class EnemySpecialBehaviour : EnemyBehaviour
 
     private void FlipSprite()
     {
-        Vector3 direction;
-
-        direction = PlayerBehaviour.Instance.transform.position - transform.position;
+        Vector3 direction = PlayerBehaviour.Instance.transform.position - transform.position;
 
         gameObject.GetComponent<SpriteRenderer>().flipX = Mathf.Sign(direction.x) < 0;
     }
@@ -447,9 +445,7 @@ public class EnemySpecialBehaviour : EnemyBehaviour
             PlayerBehaviour.Instance.GetComponent<SpriteRenderer>().color = Color.white;
         }
 
-        GameObject dropedXp;
-
-        dropedXp = Instantiate(dropXp, gameObject.transform.position, Quaternion.identity);
+        GameObject dropedXp = Instantiate(dropXp, gameObject.transform.position, Quaternion.identity);
 
         dropedXp.GetComponent<Xp>().XpGain = Mathf.RoundToInt(level * 6 + randomEnemy.additionalXp);
     }
