@@ -480,22 +480,22 @@ public class EnemyBehaviour : Character
             {
                 pointsPerLevel = pointsPerLevel + (level / 5);
             }
-            float bossAttackLevel = 1f + (level * 0.3f);
-            float bossHealthLevel = 1f + (level * 0.7f);
-            float bossDefLevel = 1f + (level * 0.2f);
+            float attackLevel = 1f + (level * 0.3f);
+            float healthLevel = 1f + (level * 0.7f);
+            float defenseLevel = 1f + (level * 0.2f);
 
             if (randomEnemy != null)
             {
-                attack = Mathf.RoundToInt(randomEnemy.attack + bossAttackLevel);
-                defense = Mathf.RoundToInt(randomEnemy.defense + bossDefLevel);
-                maxHealth = Mathf.RoundToInt(randomEnemy.health + bossHealthLevel);
+                attack = Mathf.RoundToInt(randomEnemy.attack + attackLevel);
+                defense = Mathf.RoundToInt(randomEnemy.defense + defenseLevel);
+                maxHealth = Mathf.RoundToInt(randomEnemy.health + healthLevel);
                 currentHealth = maxHealth;
             }
             else if (currentEnemySO != null) // This is for when there Is a SO, so the enmey don't have a Random one
             {
-                attack = Mathf.RoundToInt(currentEnemySO.attack + bossAttackLevel);
-                defense = Mathf.RoundToInt(currentEnemySO.defense + bossDefLevel);
-                maxHealth = Mathf.RoundToInt(currentEnemySO.health + bossHealthLevel);
+                attack = Mathf.RoundToInt(currentEnemySO.attack + attackLevel);
+                defense = Mathf.RoundToInt(currentEnemySO.defense + defenseLevel);
+                maxHealth = Mathf.RoundToInt(currentEnemySO.health + healthLevel);
                 currentHealth = maxHealth;
             }
         }

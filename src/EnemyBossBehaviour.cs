@@ -186,12 +186,12 @@ public class EnemyBossBehaviour : EnemyBehaviour
                 pointsPerLevel += level / 5;
             }
 
-            float multiFactorTypeAtackPlayer = 1 + level * 0.10f;
+            float multiFactorAttack = 1 + level * 0.10f;
             float multiFactorHealth = 1 + level * 0.25f;
-            float multiFactorTypeDefence = 1 + level * 0.10f;
+            float multiFactorDefense = 1 + level * 0.10f;
 
-            attack = Mathf.RoundToInt(bossSO.attack * multiFactorTypeAtackPlayer);
-            defense = Mathf.RoundToInt(bossSO.defense * multiFactorTypeDefence);
+            attack = Mathf.RoundToInt(bossSO.attack * multiFactorAttack);
+            defense = Mathf.RoundToInt(bossSO.defense * multiFactorDefense);
             maxHealth = Mathf.RoundToInt(bossSO.health * multiFactorHealth);
             currentHealth = maxHealth;
         }
