@@ -195,10 +195,10 @@ public class ManagerCards : MonoBehaviour
                     canStandCont = currentCard.isStand;
                 }                
 
-                foreach (GameObject instanceStar in instantiateCards)
+                foreach (GameObject card in instantiateCards)
                 {
                     // The picked CardSO leaves every card's pool so it cannot be offered again.
-                    instanceStar.GetComponent<Card>().CardSO.Remove(instantiateCard.GetComponent<Card>().RandomCard);
+                    card.GetComponent<Card>().CardSO.Remove(instantiateCard.GetComponent<Card>().RandomCard);
                 }
 
                 UpgradeTier();
@@ -230,15 +230,15 @@ public class ManagerCards : MonoBehaviour
     /// </summary>
     private void UpgradeTier()
     {
-        foreach (GameObject instanceStar in instantiateCards)
+        foreach (GameObject card in instantiateCards)
         {
-            for (int i = 0; i < instanceStar.GetComponent<Card>().CardSOTierPlus.Count; i++)
+            for (int i = 0; i < card.GetComponent<Card>().CardSOTierPlus.Count; i++)
             {
-                if (instanceStar.GetComponent<Card>().CardSOTierPlus[i].name == currentCard.name
-                && instanceStar.GetComponent<Card>().CardSOTierPlus[i].tier == currentCard.tier + 1)
+                if (card.GetComponent<Card>().CardSOTierPlus[i].name == currentCard.name
+                && card.GetComponent<Card>().CardSOTierPlus[i].tier == currentCard.tier + 1)
                 {
-                    instanceStar.GetComponent<Card>().CardSO.Add(instanceStar.GetComponent<Card>().CardSOTierPlus[i]);
-                    instanceStar.GetComponent<Card>().CardSOTierPlus.RemoveAt(i);
+                    card.GetComponent<Card>().CardSO.Add(card.GetComponent<Card>().CardSOTierPlus[i]);
+                    card.GetComponent<Card>().CardSOTierPlus.RemoveAt(i);
                 }
             }
         }
