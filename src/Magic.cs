@@ -91,7 +91,7 @@ public class Magic : MonoBehaviour
         }
     }
 
-    public void GetStandName(string name)
+    public void SetStandName(string name)
     {
         nameStand = name;
     }
@@ -163,7 +163,7 @@ public class Magic : MonoBehaviour
         if (coll.CompareTag("Enemy"))
         {
             Debug.Log(nameStand);
-            // Names must match the string passed to GetStandName exactly; the enemy needs an
+            // Names must match the string passed to SetStandName exactly; the enemy needs an
             // EnemyBehaviour.
             if (nameStand == "Shadow Whisper") coll.gameObject.GetComponent<EnemyBehaviour>().Paralyze();
             if (nameStand == "ClockSword") coll.gameObject.GetComponent<EnemyBehaviour>().Reverse();

@@ -441,7 +441,7 @@ public class StandBehaviour : MonoBehaviour
     IEnumerator ThrowBlackHole()
     {
         GameObject blackHole = Instantiate(magicProjectile[2], transform.position, Quaternion.identity);
-        blackHole.gameObject.GetComponent<Magic>().GetStandName(name);
+        blackHole.gameObject.GetComponent<Magic>().SetStandName(name);
         yield return new WaitForSeconds(10);
         isBlackHole = false;
     }
