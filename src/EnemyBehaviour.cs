@@ -183,7 +183,7 @@ public class EnemyBehaviour : Character
     }
 
     /// <summary>
-    /// UnityÕs OnCollisionEnter2D - triggered when we collide with another collider (non-trigger).
+    /// Unity's OnCollisionEnter2D - triggered when we collide with another collider (non-trigger).
     /// </summary>
     private void OnCollisionEnter2D(Collision2D collision)
     {
@@ -199,7 +199,7 @@ public class EnemyBehaviour : Character
     }
 
     /// <summary>
-    /// UnityÕs OnCollisionStay2D - called every frame while colliding with a non-trigger collider.
+    /// Unity's OnCollisionStay2D - called every frame while colliding with a non-trigger collider.
     /// </summary>
     private void OnCollisionStay2D(Collision2D collision)
     {
@@ -212,7 +212,7 @@ public class EnemyBehaviour : Character
     }
 
     /// <summary>
-    /// UnityÕs OnCollisionExit2D - triggered when we stop colliding with another collider (non-trigger).
+    /// Unity's OnCollisionExit2D - triggered when we stop colliding with another collider (non-trigger).
     /// </summary>
     private void OnCollisionExit2D(Collision2D collision)
     {
@@ -640,7 +640,7 @@ public class EnemyBehaviour : Character
     }
 
     /// <summary>
-    /// UnityÕs OnTriggerEnter2D - called when another 2D collider enters this collider, if that collider is a trigger.
+    /// Unity's OnTriggerEnter2D - called when another 2D collider enters this collider, if that collider is a trigger.
     /// </summary>
     private void OnTriggerEnter2D(Collider2D collision)
     {
@@ -717,7 +717,7 @@ public class EnemyBehaviour : Character
     }
 
     /// <summary>
-    /// UnityÕs OnParticleCollision - triggered when a particle from the Particle System collides with this GameObject.
+    /// Unity's OnParticleCollision - triggered when a particle from the Particle System collides with this GameObject.
     /// </summary>
     private void OnParticleCollision(GameObject other)
     {
