@@ -7,7 +7,10 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>The rules, branches and error paths that the jobs rest on.</summary>
+/// <summary>
+/// Damage, status effects, enemy traits, waves, level-ups, card pools, upgrades, languages, stands
+/// and scenery, each driven in the scene that holds it.
+/// </summary>
 public class RuleTests
 {
     static GameObject Bullet => Player.GetComponentInChildren<Weapon>().Get<GameObject>("bullet");
